@@ -1,0 +1,4 @@
+namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.CutlineCycleIssue
+{
+    public delegate void CutProcessGoingIDEventHandler(int cutlineIndex);
+}

@@ -1,0 +1,6 @@
+using Zallavo.SemiFramework.SemiConductorGeneralFunction.CutlineCycleIssue;
+
+namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.CutlineCycleIssue
+{
+    public delegate void CutProcessStatusEventHandler(CutProcessStatus cutProcessStatus);
+}
