@@ -88,6 +88,32 @@ namespace Zallavo.SemiFramework.SemiConductorGeneralFunction.Tests
             Assert.Empty(this._cutIds);
         }
 
+        [Theory]
+        [InlineData(1)]
+        [InlineData(-1)]
+        public void ReplanCutlinesPathTrimsOverlapsAndStartsFromTheAxis(int direction)
+        {
+            var cutlines = new List<CutlineDataBase>
+            {
+                new Cutline { MoveStartX = 0, MoveEndX = 100 * direction },
+                new Cutline { MoveStartX = 95 * direction, MoveEndX = 200 * direction },
+            };
+            this._plc.AxisXPosition = 10 * direction;
+
+            this._monitor.ReplanCutlinesPath(cutlines);
+
+            Assert.Equal(new double[] { 10 * direction, 95 * direction, 95 * direction, 200 * direction }, cutlines.SelectMany(c => new[] { c.MoveStartX, c.MoveEndX }));
+        }
+
+        [Fact]
+        public void CalculateAccDecDistanceAddsTheOffsets()
+        {
+            this._monitor.CalculateAccDecDistanceJudgeCutRepeat(10, 5, 20, 1, 2, out var accdistance, out var decdistance);
+
+            Assert.Equal(11, accdistance, 6);
+            Assert.Equal(4.5, decdistance, 6);
+        }
+
         private class Cutline : CutlineDataBase
         {
         }

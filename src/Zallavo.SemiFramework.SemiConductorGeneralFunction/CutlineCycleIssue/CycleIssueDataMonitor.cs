@@ -116,6 +116,9 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.CutlineCycleIssue
                         }
                     }
                 }
+
+                cutlineDataList[i].MoveStartX = startx;
+                cutlineDataList[i].MoveEndX = endx;
             }
         }
 
