@@ -5,10 +5,17 @@ namespace Example
     using System.Globalization;
     using System.IO;
     using System.Linq;
+    using System.Windows;
     using SimulatedPlc;
+    using Stylet;
+    using StyletIoC;
+    using Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintenance;
+    using Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintenance.View;
+    using Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintenance.ViewModel;
     using Zallavo.SemiFramework.SemiconductorGeneralFunction.CutlineCycleIssue;
     using Zallavo.SemiFramework.SemiConductorGeneralFunction.Data;
     using Zallavo.SemiFramework.SemiConductorGeneralFunction.Interfaces;
+    using ZallavoFramework.Core.Interfaces;
 
     internal class Program
     {
@@ -17,8 +24,13 @@ namespace Example
         {
             if (args.Length >= 2 && args[0] == "cut")
                 return Cut(args[1], args.Length >= 4 ? args[2] : null, args.Length >= 4 ? int.Parse(args[3]) : -1);
+            if (args.Length == 1 && args[0] == "consumables")
+            {
+                ShowConsumables();
+                return 0;
+            }
 
-            Console.WriteLine("用法: Example.exe cut FILE [pause N | stop N]");
+            Console.WriteLine("用法: Example.exe cut FILE [pause N | stop N] | consumables");
             return 2;
         }
 
@@ -76,6 +88,26 @@ namespace Example
                 IsNeedDoSomethingBeforeCut = words.Contains("before"),
                 IsNeedDoSomethingAfterCut = words.Contains("after"),
             };
+        }
+
+        /// <summary>
+        /// 宿主的部分(仅Windows)：登记事件聚合器并显示耗材报警，以参数管理创建耗材保养页面，显示在WPF窗口中
+        /// </summary>
+        private static void ShowConsumables()
+        {
+            var eventAggregator = new EventAggregator();
+            Container.Register<IEventAggregator>(eventAggregator);
+            eventAggregator.Subscribe(new AlarmHandler());
+            var viewModel = new ConsumablesMaintenanceViewModel(new ParameterManager());
+            new Application().Run(new Window { Title = viewModel.Name, Content = new ConsumablesMaintenanceView { DataContext = viewModel } });
+        }
+
+        private class AlarmHandler : IHandle<ShowAlarmEventArgs>
+        {
+            public void Handle(ShowAlarmEventArgs message)
+            {
+                ZallavoControl.Controls.MessageBox.Show(message.AlarmMessage);
+            }
         }
 
         private class Cutline : CutlineDataBase
