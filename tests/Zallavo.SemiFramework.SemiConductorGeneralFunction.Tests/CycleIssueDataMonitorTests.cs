@@ -74,7 +74,7 @@ namespace Zallavo.SemiFramework.SemiConductorGeneralFunction.Tests
             this._monitor.StartCutting(out var endIndex, out _);
 
             Assert.Equal(2, endIndex);
-            Assert.False(this._cutlines.Skip(2).Any(c => c.IsCutFinished));
+            Assert.DoesNotContain(this._cutlines.Skip(2), c => c.IsCutFinished);
         }
 
         [Fact]
