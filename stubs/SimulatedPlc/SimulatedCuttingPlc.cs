@@ -151,7 +151,7 @@ namespace SimulatedPlc
 
         public void WaitCutFinished(CutlineDataBase currentCutlineData)
         {
-            SpinWait.SpinUntil(() => currentCutlineData.IsCutFinished || this._isStopped, TimeSpan.FromSeconds(2));
+            SpinWait.SpinUntil(() => currentCutlineData.IsCutFinished || this._isStopped, TimeSpan.FromSeconds(30));
         }
 
         public bool CheckPause(CutlineDataBase currentCutlineData)
