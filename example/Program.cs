@@ -61,10 +61,7 @@ namespace Example
             var result = StartCutting(monitor, 0, out var endIndex);
             //暂停后由操作员从endIndex继续切割
             if (action == "pause" && !cutlines[endIndex].IsCutFinished)
-            {
-                action = null;
                 result = StartCutting(monitor, endIndex, out endIndex);
-            }
             return result ? 0 : 1;
         }
 
