@@ -15,10 +15,10 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintena
         #region Public Method
         public override void Copy(IParameter source)
         {
-            var target = source as ConsumablesMaintenanceParameter;
-            if (target != null)
+            var sourceParameter = source as ConsumablesMaintenanceParameter;
+            if (sourceParameter != null)
             {
-                ConsumablesMaintenanceItem.Copy(target.ConsumablesMaintenanceItem);
+                ConsumablesMaintenanceItem.Copy(sourceParameter.ConsumablesMaintenanceItem);
             }
         }
         #endregion

@@ -289,21 +289,21 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintena
                             }
                         }
                     }
-                    ConsumablesMaintenanceListItem transducerListItem = new ConsumablesMaintenanceListItem();
-                    transducerListItem.Index = this.ConsumablesMaintenanceParameter.ConsumablesMaintenanceItem.ConsumablesMaintenanceListItem.Count + 1;
-                    transducerListItem.Item = ItemName;
-                    transducerListItem.Recommend = RecommendDays;
-                    transducerListItem.Setdays = Settingdays;
-                    transducerListItem.PreviousTime1 = DateTime.Now;
-                    transducerListItem.IsCalculateByDays = IsCalculateByDays;
-                    transducerListItem.IsCalculateByHours = IsCalculateByHours;
+                    ConsumablesMaintenanceListItem newListItem = new ConsumablesMaintenanceListItem();
+                    newListItem.Index = this.ConsumablesMaintenanceParameter.ConsumablesMaintenanceItem.ConsumablesMaintenanceListItem.Count + 1;
+                    newListItem.Item = ItemName;
+                    newListItem.Recommend = RecommendDays;
+                    newListItem.Setdays = Settingdays;
+                    newListItem.PreviousTime1 = DateTime.Now;
+                    newListItem.IsCalculateByDays = IsCalculateByDays;
+                    newListItem.IsCalculateByHours = IsCalculateByHours;
 
-                    if (transducerListItem.IsCalculateByHours)
+                    if (newListItem.IsCalculateByHours)
                     {
-                        transducerListItem.TimeUnit = "小时";
+                        newListItem.TimeUnit = "小时";
                     }
                     
-                    this.ConsumablesMaintenanceParameter.ConsumablesMaintenanceItem.ConsumablesMaintenanceListItem.Add(transducerListItem);
+                    this.ConsumablesMaintenanceParameter.ConsumablesMaintenanceItem.ConsumablesMaintenanceListItem.Add(newListItem);
                     IsAddDialogVisible = false;
                     IsEnableEdit = true;
 
@@ -396,8 +396,8 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintena
                         foreach (ConsumablesMaintenanceListItem item in this.ConsumablesMaintenanceParameter.ConsumablesMaintenanceItem.ConsumablesMaintenanceListItem)
                         {
                             sub = DateTime.Now - item.PreviousTime1;
-                            double s1 = item.Setdays * 24 * 60 * 60;
-                            double s2 = sub.TotalSeconds;
+                            double settingSeconds = item.Setdays * 24 * 60 * 60;
+                            double passedSeconds = sub.TotalSeconds;
 
                             if (item.IsCalculateByDays)
                             {
@@ -406,10 +406,10 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.ConsumablesMaintena
                             else
                             {
                                 item.Passeddays = sub.TotalHours;
-                                s1 = item.Setdays * 60 * 60;
+                                settingSeconds = item.Setdays * 60 * 60;
                             }
 
-                            if (s1 < s2)
+                            if (settingSeconds < passedSeconds)
                             {
                                 reminderMessage = reminderMessage + item.Item + "/";
                             }
