@@ -440,7 +440,7 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.CutlineCycleIssue
         /// <returns>是否下发完成</returns>
         private async Task<bool> IssueData(CutlineDataBase currentCutlineData, CycleIsssueGroupName cycleIssueGroupName)
         {
-            var result = await Task.Run<bool>(() =>
+            return await Task.Run<bool>(() =>
             {
                 try
                 {
@@ -503,8 +503,6 @@ namespace Zallavo.SemiFramework.SemiconductorGeneralFunction.CutlineCycleIssue
                     return false;
                 }
             });
-
-            return result;
         }
 
     }
